@@ -1,0 +1,13 @@
+using System.Runtime.Serialization;
+using System.ServiceModel;
+
+namespace TXportalWS
+{
+    /// <summary>
+    /// Same members as GetCalendarRequest, under its own contract name.
+    /// </summary>
+    [DataContract(Name = "GetCalendarHeadRequest")]
+    public class GetCalendarHeadRequest : GetCalendarRequest
+    {
+    }
+}
