@@ -25,7 +25,7 @@ namespace TXportalWS
     /// </summary>
     [System.Runtime.Serialization.CollectionDataContractAttribute(Name = "ListOfBuchung", ItemName = "Buchung", Namespace = "")]
     [System.Runtime.Serialization.KnownType(typeof(Buchung))]
-    public class ListOfBuchung : List<TXportalWS.Buchung>
+    public class ListOfBuchung : List<global::TXportalWS.Buchung>
     {
     }
 

@@ -25,7 +25,7 @@ namespace TXportalWS
     /// </summary>
     [System.Runtime.Serialization.CollectionDataContractAttribute(Name = "ListOfInfocenter", ItemName = "Infocenter", Namespace = "")]
     [System.Runtime.Serialization.KnownType(typeof(Infocenter))]
-    public class ListOfInfocenter : List<TXportalWS.Infocenter>
+    public class ListOfInfocenter : List<global::TXportalWS.Infocenter>
     { }
 
 }

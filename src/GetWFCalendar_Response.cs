@@ -25,7 +25,7 @@ namespace TXportalWS
     /// </summary> 
     [System.Runtime.Serialization.CollectionDataContractAttribute(Name = "ListOfWfCalendar", ItemName = "WfCalendar", Namespace = "")]
     [System.Runtime.Serialization.KnownType(typeof(WfCalendar))]
-    public class ListOfWfCalendar : List<TXportalWS.WfCalendar>
+    public class ListOfWfCalendar : List<global::TXportalWS.WfCalendar>
     {}
 
     /// <summary>  
@@ -135,7 +135,7 @@ namespace TXportalWS
     /// </summary> 
     [System.Runtime.Serialization.CollectionDataContractAttribute(Name = "ListOfDateItem", ItemName = "DateItem", Namespace = "")]
     [System.Runtime.Serialization.KnownType(typeof(DateItem))]
-    public class ListOfDateItem : List<TXportalWS.DateItem>
+    public class ListOfDateItem : List<global::TXportalWS.DateItem>
     {}
 
     /// <summary>

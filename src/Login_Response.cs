@@ -27,7 +27,7 @@ namespace TXportalWS
     /// </summary>
     [System.Runtime.Serialization.CollectionDataContractAttribute(Name = "ListOfBookProtocol", ItemName = "BookProtocol", Namespace = "")]
     [System.Runtime.Serialization.KnownType(typeof(BookProtocol))]
-    public class ListOfBookProtocol : List<TXportalWS.BookProtocol>
+    public class ListOfBookProtocol : List<global::TXportalWS.BookProtocol>
     {}
 
     /// <summary>

@@ -1,0 +1,1 @@
+<%@ Application Inherits="CorsEnabledService.Global" Language="C#" %>
