@@ -237,8 +237,6 @@ namespace DbStandIn
             if (asked >= 512 && asked <= 32767) packetSize = asked;
 
             var w = new Writer();
-            // ENVCHANGE database
-            EnvChangeString(w, 1, "TX", "master");
             // ENVCHANGE collation
             w.U8(0xE3); w.U16(1 + 1 + DefaultCollation.Length + 1);
             w.U8(7); w.U8((byte)DefaultCollation.Length); w.Bytes(DefaultCollation); w.U8(0);
