@@ -33,11 +33,11 @@ namespace DbStandIn
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
         }
 
-        /// <summary>Loads the data file (null: data.xml beside this assembly), listens on 127.0.0.1:port and returns.</summary>
+        /// <summary>Loads the data file (null: data.xml in the application's base directory), listens on 127.0.0.1:port and returns.</summary>
         public static Server Start(int port, string dataFile)
         {
             if (string.IsNullOrEmpty(dataFile))
-                dataFile = Path.Combine(Path.GetDirectoryName(typeof(Server).Assembly.Location), "data.xml");
+                dataFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data.xml");
             var store = Store.Load(dataFile);
             var listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
