@@ -1,15 +1,18 @@
 #!/usr/bin/env bash
-# Starts or stops the service: the database stand-in (stubs/), fastcgi-mono-server4 with the web
-# root src/, and nginx on 127.0.0.1:$PORT in front of it.   ./service.sh start | stop
+# Starts or stops the service: the database stand-in (stubs/DbStandIn, on the port of the connection
+# settings src/TXConnections.config), fastcgi-mono-server4 with the web root src/, and nginx on
+# 127.0.0.1:$PORT in front of it.   ./service.sh start | stop
 set -eu
 cd "$(dirname "$0")"
 PORT=${PORT:-8080}
 FCGI_PORT=${FCGI_PORT:-9000}
 RUN=$PWD/.run
 WEB=$PWD/src
+DB=$PWD/stubs/DbStandIn/bin/Debug/net48/DbStandIn.exe
+DB_PORT=$(grep -o 'dataSource="127.0.0.1,[0-9]*"' "$WEB/TXConnections.config" | head -1 | grep -o '[0-9]*"$' | tr -d '"')
 
 stop() {
-  for p in nginx fastcgi; do
+  for p in nginx fastcgi db; do
     if [ -f "$RUN/$p.pid" ]; then kill "$(cat "$RUN/$p.pid")" 2>/dev/null || true; rm -f "$RUN/$p.pid"; fi
   done
 }
@@ -18,6 +21,9 @@ start() {
   stop
   mkdir -p "$RUN"
   [ -f "$WEB/bin/TXportalWS.dll" ] || dotnet build "$WEB" -v q
+  [ -f "$DB" ] || dotnet build stubs/DbStandIn -v q
+  mono "$DB" "$DB_PORT" > "$RUN/db.log" 2>&1 &
+  echo $! > "$RUN/db.pid"
   fastcgi-mono-server4 /applications=/:"$WEB" /socket=tcp:127.0.0.1:$FCGI_PORT > "$RUN/fastcgi.log" 2>&1 &
   echo $! > "$RUN/fastcgi.pid"
   cat > "$RUN/nginx.conf" <<CONF
