@@ -11,6 +11,7 @@ namespace TXportalWS
     /// <summary>
     /// Die Struktur des GetBuchung-Response 
     /// </summary>
+    [System.Runtime.Serialization.DataContractAttribute(Name = "GetBuchungResponse")]
     public class GetBuchungResponse : Response
     {
         /// <summary>

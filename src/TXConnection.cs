@@ -21,11 +21,15 @@ namespace TXportalWS
         /// </summary>
         public string communicationServer { get; set; } = "";
 
+        /// <summary>
+        /// Enlist=false: under Mono a thread-pool thread can carry a leftover ambient transaction
+        /// (opened by the WCF host), and enlisting in it fails; the service uses no transactions.
+        /// </summary>
         public string ConnectionString
         {
             get
             {
-                return String.Format("Data Source={0};Initial Catalog={1};User ID={2};Password={3};Encrypt=false", dataSource, database, userId, password);
+                return String.Format("Data Source={0};Initial Catalog={1};User ID={2};Password={3};Encrypt=false;Enlist=false", dataSource, database, userId, password);
             }
         }
     }

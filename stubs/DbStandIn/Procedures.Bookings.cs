@@ -84,7 +84,7 @@ namespace DbStandIn
 
         /// <summary>
         /// spWebGetBuchung(@Personalnummer, @von, @bis): one Buchung per day with bookings: first booking
-        /// (beginn), last G (ende), Summe, soll, Diff (Summe - soll), Tagesinfo (the bookings' infos) and
+        /// (beginn), last G (ende), Summe, soll, Diff (Summe - soll), Tagesinfo (the bookings' distinct infos) and
         /// the day's absence.
         /// </summary>
         public static void spWebGetBuchung(Call c)
@@ -112,7 +112,7 @@ namespace DbStandIn
                 XElement go = list.LastOrDefault(b => b.Str("type") == "G");
                 XElement absence = c.Store.Rows("absences").FirstOrDefault(a => a.Str("persnr") == user.Str("persnr") && a.Date("date") == day.Key);
                 XElement fehlzeit = c.Store.Find("fehlzeiten", "id", absence?.Str("fehlzeit"));
-                string info = string.Join("; ", list.Select(b => b.Str("info")).Where(i => !string.IsNullOrEmpty(i)));
+                string info = string.Join("; ", list.Select(b => b.Str("info")).Where(i => !string.IsNullOrEmpty(i)).Distinct());
                 result.Add(new XElement("Buchung",
                     new XElement("BuchungsId", list[0].Str("id")),
                     new XElement("Datum", Iso(day.Key)),
