@@ -3058,13 +3058,31 @@ namespace TXportalWS
                     return response;
                 }
 
+                #region SQL Proc aufrufen
+
+                var xml = new StringWriter();
+                using (var writer = XmlWriter.Create(xml, new XmlWriterSettings { OmitXmlDeclaration = true }))
+                {
+                    new DataContractSerializer(typeof(TimeModelDetail)).WriteObject(writer, request.TimeModelData);
+                }
+
+                SqlCommand cmd = Helper.CreateCommandWithParameters("spWebUpdateTimeModel", false);
+
+                cmd.Connection = con;
+
+                cmd.Parameters.Add(Helper.CreateParameter("@Personalnummer", SqlDbType.Int, ParameterDirection.Input, 0, session.ElvoTixPersonalnummer));
+                cmd.Parameters.Add(Helper.CreateParameter("@model_id", SqlDbType.Int, ParameterDirection.Input, 0, request.TimeModelData.ModelID));
+                cmd.Parameters.Add(Helper.CreateParameter("@model_data", SqlDbType.NVarChar, ParameterDirection.Input, -1, xml.ToString()));
+
+                cmd.ExecuteNonQuery();
+
+                if (Int32.TryParse(cmd.Parameters["@statuscode"].Value.ToString(), out int sc)) { response.statuscode = sc; }
+                response.statustext = cmd.Parameters["@statustext"].Value.ToString();
+
+                cmd = null;
                 con.Close();
-
-                int modelid = request.TimeModelData.ModelID;
-
-                response.SetStatus(ResponseStatuscode.OK);
-                response.statuscode = 0;
-                response.statustext = "not implemented jet";
+                con = null;
+                #endregion
 
                 return response;
             }
