@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Starts or stops the service: the database stand-in (stubs/DbStandIn, on the port of the connection
-# settings src/TXConnections.config), fastcgi-mono-server4 with the web root src/, and nginx on
+# settings src/TXConnections.config) with its communication-server stand-in (on the port of the
+# settings' communicationServer), fastcgi-mono-server4 with the web root src/, and nginx on
 # 127.0.0.1:$PORT in front of it.   ./service.sh start | stop
 set -eu
 cd "$(dirname "$0")"
@@ -10,6 +11,7 @@ RUN=$PWD/.run
 WEB=$PWD/src
 DB=$PWD/stubs/DbStandIn/bin/Debug/net48/DbStandIn.exe
 DB_PORT=$(grep -o 'dataSource="127.0.0.1,[0-9]*"' "$WEB/TXConnections.config" | head -1 | grep -o '[0-9]*"$' | tr -d '"')
+COMM_PORT=$(grep -o 'communicationServer="127.0.0.1:[0-9]*"' "$WEB/TXConnections.config" | head -1 | grep -o '[0-9]*"$' | tr -d '"')
 
 stop() {
   for p in nginx fastcgi db; do
@@ -22,7 +24,7 @@ start() {
   mkdir -p "$RUN"
   [ -f "$WEB/bin/TXportalWS.dll" ] || dotnet build "$WEB" -v q
   [ -f "$DB" ] || dotnet build stubs/DbStandIn -v q
-  mono "$DB" "$DB_PORT" > "$RUN/db.log" 2>&1 &
+  mono "$DB" "$DB_PORT" "$(dirname "$DB")/data.xml" "$COMM_PORT" > "$RUN/db.log" 2>&1 &
   echo $! > "$RUN/db.pid"
   fastcgi-mono-server4 /applications=/:"$WEB" /socket=tcp:127.0.0.1:$FCGI_PORT > "$RUN/fastcgi.log" 2>&1 &
   echo $! > "$RUN/fastcgi.pid"

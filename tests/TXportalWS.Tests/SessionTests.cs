@@ -77,7 +77,7 @@ namespace TXportalWS.Tests
             var response = db.Service.getSessionsInfo(new GetSessionsInfoRequest { token = "<SESSIONS_INFO_TOKEN>" });
 
             Assert.Equal(0, response.statuscode);
-            Assert.Equal(3, response.ConnectionsCount);
+            Assert.Equal(4, response.ConnectionsCount);
             Assert.Equal(response.SessionDetails.Count, response.SessionsCount);
             var detail = response.SessionDetails.Single(d => d.Id == sessionid);
             Assert.Equal("dirk@acme", detail.Username);
