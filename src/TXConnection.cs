@@ -25,7 +25,7 @@ namespace TXportalWS
         {
             get
             {
-                return String.Format("Data Source={0};Initial Catalog={1};User ID={2};Password={3};Encrypt=false", dataSource, database, userId, password);
+                return String.Format("Data Source={0};Initial Catalog={1};User ID={2};Password={3};Encrypt=false;Enlist=false", dataSource, database, userId, password);
             }
         }
     }
