@@ -21,10 +21,6 @@ namespace TXportalWS
         /// </summary>
         public string communicationServer { get; set; } = "";
 
-        /// <summary>
-        /// Enlist=false: under Mono a thread-pool thread can carry a leftover ambient transaction
-        /// (opened by the WCF host), and enlisting in it fails; the service uses no transactions.
-        /// </summary>
         public string ConnectionString
         {
             get
