@@ -11,7 +11,6 @@ namespace TXportalWS
     /// <summary>
     /// Die Struktur des GetBuchung-Response 
     /// </summary>
-    [System.Runtime.Serialization.DataContractAttribute(Name = "GetBuchungResponse")]
     public class GetBuchungResponse : Response
     {
         /// <summary>
