@@ -33,22 +33,24 @@ namespace TXportalWS.Tests
         }
 
         [Fact]
-        public void BookingThroughServerIsRecordedAtClientTimeOnlyWhenOffline()
+        public void BookingThroughServerIsShownByGetBuchungAtClientTimeOnlyWhenOffline()
         {
-            var offline = Book("G", new DateTime(2026, 7, 6, 16, 30, 0), 1, "comm-offline");
+            var come = Book("K", new DateTime(2026, 7, 6, 7, 30, 0), 1, "comm-offline");
+            var go = Book("G", new DateTime(2026, 7, 6, 16, 30, 0), 1, "comm-offline");
             DateTime before = DateTime.Now.AddSeconds(-1);
             var online = Book("K", new DateTime(2026, 7, 7, 8, 0, 0), 0, "comm-online");
             DateTime after = DateTime.Now.AddSeconds(1);
 
-            Assert.Equal(0, offline.statuscode);
-            Assert.Equal("OK", offline.statustext);
-            Assert.Equal("h", offline.hash);
-            var row = Assert.Single(DirksBookings("comm-offline"));
-            Assert.Equal(new DateTime(2026, 7, 6, 16, 30, 0), row.Date("time"));
-            Assert.Equal("G", row.Str("type"));
-            Assert.Equal("50.1", row.Str("lat"));
-            Assert.Equal("12", row.Str("acc"));
-            Assert.Null(row.Str("error"));
+            Assert.Equal(0, come.statuscode);
+            Assert.Equal("OK", go.statustext);
+            Assert.Equal("h", go.hash);
+            var days = db.Service.getBuchung(new GetBuchungRequest { sessionid = db.Login("dirk@comm", "dirk4"), von = new DateTime(2026, 7, 6), bis = new DateTime(2026, 7, 6, 23, 59, 0) });
+            var day = Assert.Single(days.Buchungen);
+            Assert.Equal("K", day.beginnart);
+            Assert.Equal(new DateTime(2026, 7, 6, 7, 30, 0), day.beginn);
+            Assert.Equal(new DateTime(2026, 7, 6, 16, 30, 0), day.ende);
+            Assert.Equal("09:00", day.Summe);
+            Assert.Equal("50.1", DirksBookings("comm-offline")[0].Str("lat"));
 
             Assert.Equal(0, online.statuscode);
             DateTime time = Assert.Single(DirksBookings("comm-online")).Date("time").Value;
