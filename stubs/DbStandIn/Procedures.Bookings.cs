@@ -26,12 +26,8 @@ namespace DbStandIn
         /// </summary>
         public static void spWebCreateBuchung(Call c)
         {
-            XElement user = c.Store.Find("users", "persnr", c.Int("@Personalnummer"));
-            if (user == null)
-            {
-                c.Status(2, "Personalnummer unbekannt.");
-                return;
-            }
+            XElement user = User(c);
+            if (user == null) return;
             Book(c, user, c.Str("@Buchungsart"), c.Int("@Offline") == 1 ? c.Date("@datetime") : null, c.Str("@Kostenstelle"), c.Int("@Offline"))
                 .Put("auftrag", c.Str("@Auftragsnummer")).Put("schritt", c.Str("@Auftragsschritt"))
                 .Put("lat", c.Str("@GeoLat")?.Trim()).Put("lng", c.Str("@GeoLng")?.Trim()).Put("acc", c.Str("@GeoAcc")?.Trim())
@@ -89,13 +85,9 @@ namespace DbStandIn
         /// </summary>
         public static void spWebGetBuchung(Call c)
         {
-            XElement user = c.Store.Find("users", "persnr", c.Int("@Personalnummer"));
+            XElement user = User(c);
             DateTime? von = c.Date("@von"), bis = c.Date("@bis");
-            if (user == null)
-            {
-                c.Status(2, "Personalnummer unbekannt.");
-                return;
-            }
+            if (user == null) return;
             if (von == null || bis == null)
             {
                 c.Status(8, "Zeitraum fehlt.");
@@ -193,26 +185,6 @@ namespace DbStandIn
                     new XElement("BookType", b.Str("type")),
                     b.Str("error") == null ? null : new XElement("BookError", b.Str("error"))))));
             c.Status(0, "OK");
-        }
-
-        /// <summary>The user a call acts for: the caller, or the member given by @team_leader_for when the caller leads them; null (status set) otherwise.</summary>
-        static XElement Target(Call c)
-        {
-            XElement user = c.Store.Find("users", "persnr", c.Int("@Personalnummer"));
-            if (user == null)
-            {
-                c.Status(2, "Personalnummer unbekannt.");
-                return null;
-            }
-            int? member = c.Int("@team_leader_for");
-            if (member == null || member == 0 || member == user.Int("persnr")) return user;
-            XElement target = c.Store.Find("users", "persnr", member);
-            if (target == null || target.Int("leader") != user.Int("persnr"))
-            {
-                c.Status(4, "Keine Berechtigung fuer Personalnummer " + member + ".");
-                return null;
-            }
-            return target;
         }
 
         /// <summary>The user's (not refused) booking with the id in the parameter; null (status set) otherwise.</summary>

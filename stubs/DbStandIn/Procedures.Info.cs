@@ -10,21 +10,10 @@ namespace DbStandIn
 {
     public static partial class Procedures
     {
-        /// <summary>An element for @XMLResult, or null (left out) when the value is null.</summary>
-        static XElement OptionalElement(string name, object value) => value == null ? null
-            : new XElement(name, value is DateTime d ? d.ToString("s", CultureInfo.InvariantCulture) : value);
-
-        static XElement KnownUser(Call c)
-        {
-            XElement user = c.Store.Find("users", "persnr", c.Int("@Personalnummer"));
-            if (user == null) c.Status(2, "Personalnummer unbekannt.");
-            return user;
-        }
-
         /// <summary>spWebGetKST: the cost centres the user may book (none without the kst flag).</summary>
         public static void spWebGetKST(Call c)
         {
-            XElement user = KnownUser(c);
+            XElement user = User(c);
             if (user == null) return;
             string persnr = user.Str("persnr");
             c.Xml(new XElement("ListOfKST", c.Store.Rows("kostenstellen")
@@ -36,11 +25,11 @@ namespace DbStandIn
         /// <summary>spWebGetSalden: the user's balance accounts.</summary>
         public static void spWebGetSalden(Call c)
         {
-            XElement user = KnownUser(c);
+            XElement user = User(c);
             if (user == null) return;
             c.Xml(new XElement("ListOfSalden", c.Store.Rows("salden").Where(s => s.Str("persnr") == user.Str("persnr"))
-                .Select(s => new XElement("Salden", OptionalElement("wert", s.Str("wert")), OptionalElement("konto", s.Str("konto")),
-                    OptionalElement("Kontodatum", s.Date("datum"))))));
+                .Select(s => new XElement("Salden", E("wert", s.Str("wert")), E("konto", s.Str("konto")),
+                    E("Kontodatum", s.Date("datum"))))));
             c.Status(0, "OK");
         }
 
@@ -50,7 +39,7 @@ namespace DbStandIn
         /// </summary>
         public static void spWebGetUserInfo(Call c)
         {
-            XElement user = KnownUser(c);
+            XElement user = User(c);
             if (user == null) return;
             DateTime now = DateTime.Now;
             var team = c.Store.Rows("users").Where(u => u.Str("leader") == user.Str("persnr"));
@@ -83,7 +72,7 @@ namespace DbStandIn
         /// <summary>spWebGetInfocenter: the presence of the user's colleagues (the others of the same department).</summary>
         public static void spWebGetInfocenter(Call c)
         {
-            XElement user = KnownUser(c);
+            XElement user = User(c);
             if (user == null) return;
             string abteilung = c.Store.Find("departments", "persnr", user.Str("persnr"))?.Str("abteilung");
             DateTime now = DateTime.Now;
@@ -96,18 +85,18 @@ namespace DbStandIn
                 XElement order = p.Status != "abwesend" && !string.IsNullOrEmpty(p.Booking.Str("auftrag")) ? p.Booking : null;
                 return new XElement("Infocenter",
                     new XElement("Personalnummer", d.Str("persnr")),
-                    OptionalElement("Name", c.Store.Find("users", "persnr", d.Str("persnr"))?.Str("name")),
-                    OptionalElement("Abteilung", d.Str("abteilung")),
-                    OptionalElement("Gruppe", d.Str("gruppe")),
+                    E("Name", c.Store.Find("users", "persnr", d.Str("persnr"))?.Str("name")),
+                    E("Abteilung", d.Str("abteilung")),
+                    E("Gruppe", d.Str("gruppe")),
                     new XElement("Status", p.Status),
-                    OptionalElement("FehlzeitId", p.Absence?.Str("fehlzeit")),
-                    OptionalElement("FehlzeitName", fehlzeit?.Str("name")),
-                    OptionalElement("LetzteBuchungsZeit", p.Booking?.Date("time")),
-                    OptionalElement("LetzterBuchungsTyp", p.Booking?.Str("type")),
+                    E("FehlzeitId", p.Absence?.Str("fehlzeit")),
+                    E("FehlzeitName", fehlzeit?.Str("name")),
+                    E("LetzteBuchungsZeit", p.Booking?.Date("time")),
+                    E("LetzterBuchungsTyp", p.Booking?.Str("type")),
                     new XElement("AuftragAktiv", order == null ? 0 : 1),
-                    OptionalElement("AuftragsNummer", order?.Str("auftrag")),
-                    OptionalElement("AuftragsschrittNummer", int.TryParse(order?.Str("schritt"), out int schritt) ? (object)schritt : null),
-                    OptionalElement("AuftragsBuchung", order?.Date("time")));
+                    E("AuftragsNummer", order?.Str("auftrag")),
+                    E("AuftragsschrittNummer", int.TryParse(order?.Str("schritt"), out int schritt) ? (object)schritt : null),
+                    E("AuftragsBuchung", order?.Date("time")));
             })));
             c.Status(0, "OK");
         }
@@ -115,7 +104,7 @@ namespace DbStandIn
         /// <summary>spWebUpdateStellvertreter(@Personalnummer, @active): switches the user's deputy on (1) or off (0).</summary>
         public static void spWebUpdateStellvertreter(Call c)
         {
-            XElement user = KnownUser(c);
+            XElement user = User(c);
             if (user == null) return;
             int? active = c.Int("@active");
             if (active != 0 && active != 1)

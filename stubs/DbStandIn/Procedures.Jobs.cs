@@ -76,7 +76,7 @@ namespace DbStandIn
         /// <summary>spWebGetCalendarHead(@Personalnummer, @team_leader_for, @von, @bis): one CalendarHead per day with its absence.</summary>
         public static void spWebGetCalendarHead(Call c)
         {
-            XElement user = Member(c);
+            XElement user = Target(c);
             if (user == null || !Days(c, out var days)) return;
             c.Xml(new XElement("ListOfCalendarHead", days.Select(day => new XElement("CalendarHead",
                 E("id", day.ToString("yyyyMMdd", CultureInfo.InvariantCulture)), E("datum", day), AbsenceFields(c.Store, user, day),
@@ -87,7 +87,7 @@ namespace DbStandIn
         /// <summary>spWebGetCalendarPZE(@Personalnummer, @team_leader_for, @von, @bis): one CalendarPZE per attendance pair begun in the range.</summary>
         public static void spWebGetCalendarPZE(Call c)
         {
-            XElement user = Member(c);
+            XElement user = Target(c);
             if (user == null || !Days(c, out var days)) return;
             c.Xml(new XElement("ListOfCalendarPZE", Pairs(c.Store, user).Where(p => days.Any(d => On(p.begin, d))).Select(p => new XElement("CalendarPZE",
                 E("id", p.begin.Str("id")), E("datum", p.begin.Date("time").Value.Date), E("beginn_id", p.begin.Str("id")), E("beginn", p.begin.Date("time")),
@@ -98,38 +98,13 @@ namespace DbStandIn
         /// <summary>spWebGetCalendarBDE(@Personalnummer, @team_leader_for, @von, @bis): one CalendarBDE per order booking begun in the range.</summary>
         public static void spWebGetCalendarBDE(Call c)
         {
-            XElement user = Member(c);
+            XElement user = Target(c);
             if (user == null || !Days(c, out var days)) return;
             c.Xml(new XElement("ListOfCalendarBDE", OrderSpans(c.Store, user).Where(s => days.Any(d => On(s.begin, d))).Select(s => new XElement("CalendarBDE",
                 E("id", s.begin.Str("id")), E("datum", s.begin.Date("time").Value.Date), OrderFields(c.Store, s.begin).Take(2),
                 E("beginn", s.begin.Date("time")), E("ende", s.end?.Date("time")), OrderFields(c.Store, s.begin).Skip(2),
                 E("dauer_min", s.end == null ? "" : (object)Minutes(s.begin, s.end))))));
             c.Status(0, "OK");
-        }
-
-        static XElement E(string name, object value) =>
-            value == null ? null : new XElement(name, value is DateTime d ? d.ToString("s", CultureInfo.InvariantCulture) : value);
-
-        static XElement User(Call c)
-        {
-            XElement user = c.Store.Find("users", "persnr", c.Int("@Personalnummer"));
-            if (user == null) c.Status(2, "Personalnummer unbekannt.");
-            return user;
-        }
-
-        /// <summary>The user whose calendar is asked for: the caller, or with @team_leader_for a member the caller leads.</summary>
-        static XElement Member(Call c)
-        {
-            XElement user = User(c);
-            int member = c.Int("@team_leader_for") ?? 0;
-            if (user == null || member == 0 || member == user.Int("persnr")) return user;
-            XElement m = c.Store.Find("users", "persnr", member);
-            if (m == null || m.Int("leader") != user.Int("persnr"))
-            {
-                c.Status(4, "Keine Berechtigung fuer die Daten von Personalnummer " + member + ".");
-                return null;
-            }
-            return m;
         }
 
         static bool Days(Call c, out List<DateTime> days)

@@ -18,7 +18,7 @@ namespace DbStandIn
         /// </summary>
         public static void spWebSetPicture(Call c)
         {
-            XElement user = KnownUser(c);
+            XElement user = User(c);
             if (user == null) return;
             string type = c.Str("@picType")?.Trim().ToUpperInvariant();
             if (!new[] { "JPEG", "GIF", "PNG" }.Contains(type))
@@ -47,7 +47,7 @@ namespace DbStandIn
         /// <summary>spWebGetTlProtocol(@Personalnummer, @archive): the leader's open entries (archive 0) or confirmed ones (1).</summary>
         public static void spWebGetTlProtocol(Call c)
         {
-            XElement user = KnownUser(c);
+            XElement user = User(c);
             if (user == null) return;
             bool archive = c.Int("@archive") == 1;
             c.Xml(new XElement("ListOfTLProtocol", c.Store.Rows("tlprotocol")
@@ -56,11 +56,11 @@ namespace DbStandIn
                     new XElement("id", e.Str("id")),
                     new XElement("personalnummer", e.Str("persnr")),
                     new XElement("name", c.Store.Find("users", "persnr", e.Str("persnr"))?.Str("name") ?? ""),
-                    OptionalElement("datum", e.Date("datum")),
+                    E("datum", e.Date("datum")),
                     new XElement("art", e.Str("art")),
                     new XElement("protocoltext", e.Str("text")),
-                    OptionalElement("confirmed", e.Date("confirmed")),
-                    OptionalElement("data_id", e.Str("data_id"))))));
+                    E("confirmed", e.Date("confirmed")),
+                    E("data_id", e.Str("data_id"))))));
             c.Status(0, "OK");
         }
 
@@ -70,7 +70,7 @@ namespace DbStandIn
         /// </summary>
         public static void spWebUpdateTlProtocol(Call c)
         {
-            XElement user = KnownUser(c);
+            XElement user = User(c);
             if (user == null) return;
             string art = c.Str("@prot_type");
             XElement entry = c.Store.Rows("tlprotocol").FirstOrDefault(e => e.Int("id") == c.Int("@id")
@@ -93,7 +93,7 @@ namespace DbStandIn
         /// <summary>spWebGetFSReference: a stored picture's file name, date, picture (ref_data) and PDF (user_data), for its owner and the owner's leader only.</summary>
         public static void spWebGetFSReference(Call c)
         {
-            XElement user = KnownUser(c);
+            XElement user = User(c);
             if (user == null) return;
             XElement picture = c.Store.Find("pictures", "id", c.Int("@userpic_data_id"));
             if (picture == null)

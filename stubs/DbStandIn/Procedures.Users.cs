@@ -69,12 +69,8 @@ namespace DbStandIn
                 c.Status(1, "Das neue Passwort darf nicht leer sein.");
                 return;
             }
-            XElement user = c.Store.Find("users", "persnr", c.Int("@Personalnummer"));
-            if (user == null)
-            {
-                c.Status(2, "Personalnummer unbekannt.");
-                return;
-            }
+            XElement user = User(c);
+            if (user == null) return;
             user.Put("password", password).Put("reset_pw", 0);
             c.Status(0, "OK");
         }

@@ -16,8 +16,7 @@ namespace DbStandIn
 
         /// <summary>An item element with the members in the order given; null members are left out.</summary>
         static XElement WfItem(string name, params (string Name, object Value)[] members) =>
-            new XElement(name, members.Where(m => m.Value != null).Select(m => new XElement(m.Name,
-                m.Value is DateTime d ? d.ToString("yyyy-MM-ddTHH:mm:ss") : m.Value)));
+            new XElement(name, members.Select(m => E(m.Name, m.Value)));
 
         static IEnumerable<DateTime> WfDays(XElement wf)
         {
@@ -28,12 +27,8 @@ namespace DbStandIn
         /// <summary>spWebCreateWorkflow: stores an open request of the user; bis defaults to von. Unknown types are refused.</summary>
         public static void spWebCreateWorkflow(Call c)
         {
-            XElement user = c.Store.Find("users", "persnr", c.Int("@Personalnummer"));
-            if (user == null)
-            {
-                c.Status(2, "Personalnummer unbekannt.");
-                return;
-            }
+            XElement user = User(c);
+            if (user == null) return;
             if (c.Store.Find("workflowtypen", "nummer", c.Str("@Typ")) == null)
             {
                 c.Status(3, "Antragstyp " + c.Str("@Typ") + " ist unbekannt.");
@@ -101,12 +96,8 @@ namespace DbStandIn
         /// <summary>spWebGetWorkflow: the requests of the user (and with team_leader 1 of the team) overlapping [von, bis], by day.</summary>
         public static void spWebGetWorkflow(Call c)
         {
-            XElement user = c.Store.Find("users", "persnr", c.Int("@Personalnummer"));
-            if (user == null)
-            {
-                c.Status(2, "Personalnummer unbekannt.");
-                return;
-            }
+            XElement user = User(c);
+            if (user == null) return;
             DateTime von = (c.Date("@von") ?? DateTime.MinValue).Date, bis = (c.Date("@bis") ?? DateTime.MaxValue).Date;
             var people = WfPeople(c, user);
             c.Xml(new XElement("ListOfWorkflow", c.Store.Rows("workflows")
@@ -134,11 +125,7 @@ namespace DbStandIn
         /// <summary>spWebGetWfGroups: the request groups.</summary>
         public static void spWebGetWfGroups(Call c)
         {
-            if (c.Store.Find("users", "persnr", c.Int("@Personalnummer")) == null)
-            {
-                c.Status(2, "Personalnummer unbekannt.");
-                return;
-            }
+            if (User(c) == null) return;
             c.Xml(new XElement("ListOfWorkflowGroup", c.Store.Rows("workflowgroups")
                 .Select(g => WfItem("WorkflowGroup", ("id", g.Str("id")), ("shortcut", g.Str("shortcut")), ("name", g.Str("name"))))));
             c.Status(0, "OK");
@@ -150,12 +137,8 @@ namespace DbStandIn
         /// </summary>
         public static void spWebGetWfCalendar(Call c)
         {
-            XElement user = c.Store.Find("users", "persnr", c.Int("@Personalnummer"));
-            if (user == null)
-            {
-                c.Status(2, "Personalnummer unbekannt.");
-                return;
-            }
+            XElement user = User(c);
+            if (user == null) return;
             DateTime now = DateTime.Now;
             DateTime begin = c.Int("@full_year") == 1 ? new DateTime(now.Year, 1, 1) : new DateTime(now.Year, now.Month, 1);
             DateTime end = (c.Int("@full_year") == 1 ? begin.AddYears(1) : begin.AddMonths(1)).AddDays(-1);

@@ -19,6 +19,33 @@ namespace DbStandIn
             .GetMethods(BindingFlags.Public | BindingFlags.Static)
             .Where(m => m.ReturnType == typeof(void) && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(Call))
             .ToDictionary(m => m.Name, m => (Action<Call>)Delegate.CreateDelegate(typeof(Action<Call>), m), StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>An element for @XMLResult, or null (left out) when the value is null; dates as yyyy-MM-ddTHH:mm:ss.</summary>
+        static XElement E(string name, object value) =>
+            value == null ? null : new XElement(name, value is DateTime d ? d.ToString("s", CultureInfo.InvariantCulture) : value);
+
+        /// <summary>The caller's user row; null (status 2 set) when @Personalnummer is unknown.</summary>
+        static XElement User(Call c)
+        {
+            XElement user = c.Store.Find("users", "persnr", c.Int("@Personalnummer"));
+            if (user == null) c.Status(2, "Personalnummer unbekannt.");
+            return user;
+        }
+
+        /// <summary>The user a call acts for: the caller, or the member given by @team_leader_for when the caller leads them; null (status set) otherwise.</summary>
+        static XElement Target(Call c)
+        {
+            XElement user = User(c);
+            int member = c.Int("@team_leader_for") ?? 0;
+            if (user == null || member == 0 || member == user.Int("persnr")) return user;
+            XElement target = c.Store.Find("users", "persnr", member);
+            if (target == null || target.Int("leader") != user.Int("persnr"))
+            {
+                c.Status(4, "Keine Berechtigung fuer Personalnummer " + member + ".");
+                return null;
+            }
+            return target;
+        }
     }
 
     /// <summary>One stored procedure call: the inputs the client sent, the outputs the procedure sets.</summary>

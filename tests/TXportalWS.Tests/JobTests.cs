@@ -124,9 +124,9 @@ namespace TXportalWS.Tests
 
             Assert.Equal(0, member.statuscode);
             Assert.Equal(new[] { "Urlaub", "Urlaub" }, member.CalendarHead.Select(h => h.fehlzeit_name));
-            Assert.Equal("Keine Berechtigung fuer die Daten von Personalnummer 1004.", notHers.statustext);
+            Assert.Equal("Keine Berechtigung fuer Personalnummer 1004.", notHers.statustext);
             Assert.NotEqual(0, refused.statuscode);
-            Assert.Equal("Keine Berechtigung fuer die Daten von Personalnummer 1002.", refused.statustext);
+            Assert.Equal("Keine Berechtigung fuer Personalnummer 1002.", refused.statustext);
             Assert.Empty(refused.CalendarBDE);
         }
     }
