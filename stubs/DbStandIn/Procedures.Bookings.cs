@@ -102,7 +102,7 @@ namespace DbStandIn
                 int summe = (int)Enumerable.Range(0, list.Count - 1).Where(i => list[i].Str("type") == "K" || list[i].Str("type") == "D")
                     .Sum(i => (list[i + 1].Date("time").Value - list[i].Date("time").Value).TotalMinutes);
                 XElement go = list.LastOrDefault(b => b.Str("type") == "G");
-                XElement absence = c.Store.Rows("absences").FirstOrDefault(a => a.Str("persnr") == user.Str("persnr") && a.Date("date") == day.Key);
+                XElement absence = Absence(c.Store, user.Str("persnr"), day.Key);
                 XElement fehlzeit = c.Store.Find("fehlzeiten", "id", absence?.Str("fehlzeit"));
                 string info = string.Join("; ", list.Select(b => b.Str("info")).Where(i => !string.IsNullOrEmpty(i)).Distinct());
                 result.Add(new XElement("Buchung",

@@ -63,7 +63,7 @@ namespace DbStandIn
             XElement last = store.Rows("bookings")
                 .Where(b => b.Str("persnr") == persnr && b.Str("error") == null && b.Date("time") <= now)
                 .OrderBy(b => b.Date("time")).ThenBy(b => b.Int("id")).LastOrDefault();
-            XElement absence = store.Rows("absences").FirstOrDefault(a => a.Str("persnr") == persnr && a.Date("date") == now.Date);
+            XElement absence = Absence(store, persnr, now);
             string type = last != null && last.Date("time").Value.Date == now.Date ? last.Str("type") : "G";
             string status = type == "G" ? "abwesend" : type == "P" ? "Pause" : type == "D" ? "Dienstgang" : "anwesend";
             return (status, last, absence);

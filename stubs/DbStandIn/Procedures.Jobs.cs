@@ -80,7 +80,7 @@ namespace DbStandIn
             if (user == null || !Days(c, out var days)) return;
             c.Xml(new XElement("ListOfCalendarHead", days.Select(day => new XElement("CalendarHead",
                 E("id", day.ToString("yyyyMMdd", CultureInfo.InvariantCulture)), E("datum", day), AbsenceFields(c.Store, user, day),
-                E("fehlzeit_antrag", string.IsNullOrEmpty(Absence(c.Store, user, day)?.Str("workflow")) ? null : (object)1)))));
+                E("fehlzeit_antrag", string.IsNullOrEmpty(Absence(c.Store, user.Str("persnr"), day)?.Str("workflow")) ? null : (object)1)))));
             c.Status(0, "OK");
         }
 
@@ -164,13 +164,10 @@ namespace DbStandIn
             E("schritt_nummer", booking.Str("schritt")), E("schritt_name", Step(store, booking)?.Str("name") ?? "")
         };
 
-        static XElement Absence(Store store, XElement user, DateTime day) => store.Rows("absences")
-            .FirstOrDefault(a => a.Str("persnr") == user.Str("persnr") && a.Str("date") == day.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
-
         /// <summary>fehlzeit_id, fehlzeit_dauer (the user's daily target minutes), fehlzeit_name, fehlzeit_color of the day's absence.</summary>
         static XElement[] AbsenceFields(Store store, XElement user, DateTime day)
         {
-            XElement absence = Absence(store, user, day);
+            XElement absence = Absence(store, user.Str("persnr"), day);
             if (absence == null) return new XElement[0];
             XElement type = store.Find("fehlzeiten", "id", absence.Str("fehlzeit"));
             return new[] { E("fehlzeit_id", absence.Str("fehlzeit")), E("fehlzeit_dauer", user.Str("soll")), E("fehlzeit_name", type?.Str("name")), E("fehlzeit_color", type?.Str("farbe")) };

@@ -32,6 +32,10 @@ namespace DbStandIn
             return user;
         }
 
+        /// <summary>The person's row of the absences list for that day, or null.</summary>
+        static XElement Absence(Store store, string persnr, DateTime day) => store.Rows("absences")
+            .FirstOrDefault(a => a.Str("persnr") == persnr && a.Date("date") == day.Date);
+
         /// <summary>The user a call acts for: the caller, or the member given by @team_leader_for when the caller leads them; null (status set) otherwise.</summary>
         static XElement Target(Call c)
         {
