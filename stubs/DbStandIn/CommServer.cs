@@ -83,16 +83,9 @@ namespace DbStandIn
                 return "Zeit fehlt oder ungueltig.";
             string type = f[1].StartsWith("KS") ? "K" : f[1];
             string kst = f[1].StartsWith("KS") ? Value(f[1].Substring(2)) : null;
-            XElement row = store.Add("bookings", new XElement("booking"))
-                .Put("id", store.NextId("bookings")).Put("persnr", persnr).Put("time", time).Put("type", type).Put("kst", kst)
-                .Put("auftrag", Value(f[3])).Put("schritt", Value(f[4])).Put("lat", Value(f[5])).Put("lng", Value(f[6])).Put("acc", Value(f[7]));
-            if (!(user.Str("buchungsarten") ?? "").Split(',').Contains(type))
-            {
-                string error = "Buchungsart " + type + " ist nicht erlaubt.";
-                row.Put("error", error);
-                return error;
-            }
-            return "OK";
+            return Procedures.Record(store, user, type, time, kst)
+                .Put("auftrag", Value(f[3])).Put("schritt", Value(f[4])).Put("lat", Value(f[5])).Put("lng", Value(f[6])).Put("acc", Value(f[7]))
+                .Str("error") ?? "OK";
         }
 
         static string Value(string field) => field.Trim() == "" ? null : field.Trim();

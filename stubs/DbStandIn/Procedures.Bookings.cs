@@ -63,16 +63,18 @@ namespace DbStandIn
         /// <summary>Stores a booking (time null = now) and sets the status; a type the user may not book is refused and kept with its error.</summary>
         static XElement Book(Call c, XElement user, string type, DateTime? time, string kst, int? offline)
         {
-            XElement row = c.Store.Add("bookings", new XElement("booking"))
-                .Put("id", c.Store.NextId("bookings")).Put("persnr", user.Str("persnr")).Put("time", time ?? DateTime.Now)
-                .Put("type", type).Put("kst", kst).Put("offline", offline);
-            if (!Types(user).Contains(type))
-            {
-                string error = "Buchungsart " + type + " ist nicht erlaubt.";
-                row.Put("error", error);
-                c.Status(3, error);
-            }
+            XElement row = Record(c.Store, user, type, time ?? DateTime.Now, kst).Put("offline", offline);
+            if (row.Str("error") != null) c.Status(3, row.Str("error"));
             else c.Status(0, "OK");
+            return row;
+        }
+
+        /// <summary>Stores a booking of the user; one of a type the user may not book gets its error.</summary>
+        internal static XElement Record(Store store, XElement user, string type, DateTime time, string kst)
+        {
+            XElement row = store.Add("bookings", new XElement("booking"))
+                .Put("id", store.NextId("bookings")).Put("persnr", user.Str("persnr")).Put("time", time).Put("type", type).Put("kst", kst);
+            if (!Types(user).Contains(type)) row.Put("error", "Buchungsart " + type + " ist nicht erlaubt.");
             return row;
         }
 
