@@ -11,7 +11,6 @@
 
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -109,7 +108,7 @@ namespace DbStandIn
                 string info = string.Join("; ", list.Select(b => b.Str("info")).Where(i => !string.IsNullOrEmpty(i)).Distinct());
                 result.Add(new XElement("Buchung",
                     new XElement("BuchungsId", list[0].Str("id")),
-                    new XElement("Datum", Iso(day.Key)),
+                    E("Datum", day.Key),
                     new XElement("soll", Hours(soll)),
                     new XElement("Diff", Hours(summe - soll)),
                     new XElement("Summe", Hours(summe)),
@@ -117,8 +116,8 @@ namespace DbStandIn
                     fehlzeit == null ? null : new[] { new XElement("FehlzeitID", fehlzeit.Str("id")), new XElement("FehlzeitName", fehlzeit.Str("name")),
                                                       new XElement("FehlzeitFarbe", fehlzeit.Str("farbe")) },
                     new XElement("beginnart", list[0].Str("type")),
-                    new XElement("beginn", Iso(list[0].Date("time").Value)),
-                    go == null ? null : new[] { new XElement("endeart", go.Str("type")), new XElement("ende", Iso(go.Date("time").Value)) }));
+                    E("beginn", list[0].Date("time")),
+                    go == null ? null : new[] { new XElement("endeart", go.Str("type")), E("ende", go.Date("time")) }));
             }
             c.Xml(result);
             c.Status(0, "OK");
@@ -127,8 +126,6 @@ namespace DbStandIn
         /// <summary>The user's bookings that were not refused.</summary>
         static IEnumerable<XElement> Valid(Call c, XElement user) =>
             c.Store.Rows("bookings").Where(b => b.Str("persnr") == user.Str("persnr") && b.Str("error") == null);
-
-        static string Iso(DateTime d) => d.ToString("s", CultureInfo.InvariantCulture);
 
         static string Hours(int minutes) => (minutes < 0 ? "-" : "") + (Math.Abs(minutes) / 60).ToString("00") + ":" + (Math.Abs(minutes) % 60).ToString("00");
 
@@ -183,7 +180,7 @@ namespace DbStandIn
                 .OrderBy(b => b.Date("time"))
                 .Select(b => new XElement("BookProtocol",
                     new XElement("Personalnummer", b.Str("persnr")),
-                    new XElement("BookDate", Iso(b.Date("time").Value)),
+                    E("BookDate", b.Date("time")),
                     new XElement("BookType", b.Str("type")),
                     b.Str("error") == null ? null : new XElement("BookError", b.Str("error"))))));
             c.Status(0, "OK");
