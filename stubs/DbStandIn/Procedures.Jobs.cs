@@ -1,7 +1,8 @@
 // Stand-in for the company's SQL Server, written for this project's tests and local runs.
 // Procedures for job bookings (BDE) and the calendars, computed from <orders>, <order_steps>, <bookings>
 // and <absences>. A booking with auftrag and schritt starts that order step; the next such booking or the
-// next go (G) ends it. An attendance pair runs from a come (K) while absent to the next go.
+// next go (G) of the same day ends it. An attendance pair runs from a come (K) while absent to the next go
+// of the same day; without one it stays open.
 
 using System;
 using System.Collections.Generic;
@@ -136,7 +137,7 @@ namespace DbStandIn
             var bookings = Bookings(store, user);
             for (int i = 0; i < bookings.Count; i++)
                 if (IsOrder(bookings[i]))
-                    yield return (bookings[i], bookings.Skip(i + 1).FirstOrDefault(b => IsOrder(b) || b.Str("type") == "G"));
+                    yield return (bookings[i], bookings.Skip(i + 1).TakeWhile(b => On(b, bookings[i].Date("time").Value.Date)).FirstOrDefault(b => IsOrder(b) || b.Str("type") == "G"));
         }
 
         static IEnumerable<(XElement begin, XElement end)> Pairs(Store store, XElement user)
@@ -144,6 +145,11 @@ namespace DbStandIn
             XElement open = null;
             foreach (XElement b in Bookings(store, user))
             {
+                if (open != null && !On(b, open.Date("time").Value.Date))
+                {
+                    yield return (open, null);
+                    open = null;
+                }
                 if (b.Str("type") == "K" && open == null) open = b;
                 else if (b.Str("type") == "G" && open != null)
                 {

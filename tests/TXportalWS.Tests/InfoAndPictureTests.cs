@@ -59,7 +59,7 @@ namespace TXportalWS.Tests
             var booking = db.Service.createBuchung(new CreateBuchungRequest
             {
                 sessionid = db.Login("dirk@acme", "dirk4"), buchungsart = "K", datetime = DateTime.Now,
-                auftragsnummer = "A-77", auftragsschritt = "2"
+                auftragsnummer = "A200", auftragsschritt = "10"
             });
             Assert.Equal(0, booking.statuscode);
             string anna = db.Login("anna@acme", "anna1");
@@ -72,8 +72,7 @@ namespace TXportalWS.Tests
             Assert.Equal("K", dirk.LetzterBuchungsTyp);
             Assert.InRange(dirk.LetzteBuchungsZeit.Value, before, DateTime.Now);
             Assert.Equal(1, dirk.AuftragAktiv);
-            Assert.Equal("A-77", dirk.AuftragsNummer);
-            Assert.Equal(2, dirk.AuftragsschrittNummer);
+            Assert.Equal("A200 Wartung Presse 10 Inspektion", string.Join(" ", dirk.AuftragsNummer, dirk.AuftragsBezeichnung, dirk.AuftragsschrittNummer, dirk.AuftragsschrittBezeichnung));
             Assert.Null(dirk.FehlzeitName);
 
             var absence = new XElement("absence", new XAttribute("persnr", 1004), new XAttribute("date", DateTime.Today.ToString("yyyy-MM-dd")), new XAttribute("fehlzeit", 1));

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Xml.Linq;
 using Xunit;
 
 namespace TXportalWS.Tests
@@ -84,6 +85,30 @@ namespace TXportalWS.Tests
             Assert.Equal(new DateTime(2026, 5, 11, 8, 45, 0), day.BDEDetails[1].bde_beginn);
             Assert.Equal(new DateTime(2026, 5, 11, 16, 0, 0), day.BDEDetails[1].bde_ende);
             Assert.Empty(response.BDEBuchung[1].BDEDetails);
+        }
+
+        [Fact]
+        public void ComeAndOrderBookingWithoutGoStayOpenAndTheNextDayPairsOnItsOwn()
+        {
+            string sessionid = LoginBen();
+            Book(sessionid, "K", "2026-05-18T07:00:00", "A100", "20");
+            Book(sessionid, "K", "2026-05-19T07:00:00", "A200", "10");
+            Book(sessionid, "G", "2026-05-19T11:00:00");
+            DateTime von = new DateTime(2026, 5, 18), bis = new DateTime(2026, 5, 19);
+            try
+            {
+                var pze = db.Service.getCalendarPZE(new GetCalendarPZERequest { sessionid = db.Login("clara@acme", "clara3"), team_leader_for = 1002, von = von, bis = bis });
+                var bde = db.Service.getCalendarBDE(new GetCalendarBDERequest { sessionid = sessionid, von = von, bis = bis });
+                var day = db.Service.getBDEBuchung(new GetBDEBuchungRequest { sessionid = sessionid, von = bis, bis = bis }).BDEBuchung.Single();
+
+                Assert.Equal(new[] { "05-18 07:00-", "05-19 07:00-11:00" }, pze.CalendarPZE.Select(p => $"{p.beginn:MM-dd HH:mm}-{p.ende:HH:mm}"));
+                Assert.Equal(new[] { "A100 -", "A200 11:00-240" }, bde.CalendarBDE.Select(b => $"{b.auftrag_nummer} {b.ende:HH:mm}-{b.dauer_min}"));
+                Assert.Equal("07:00-11:00", $"{day.pze_beginn:HH:mm}-{day.pze_ende:HH:mm}");
+            }
+            finally
+            {
+                lock (db.Server.Store.Sync) db.Server.Store.List("bookings").Elements().Where(b => (string)b.Attribute("persnr") == "1002" && ((string)b.Attribute("time")).StartsWith("2026-05-1")).Remove();
+            }
         }
 
         [Fact]
