@@ -95,7 +95,7 @@ namespace DbStandIn
                     E("LetzterBuchungsTyp", p.Booking?.Str("type")),
                     new XElement("AuftragAktiv", order == null ? 0 : 1),
                     E("AuftragsNummer", order?.Str("auftrag")),
-                    E("AuftragsBezeichnung", order == null ? null : c.Store.Find("orders", "nummer", order.Str("auftrag"))?.Str("name")),
+                    E("AuftragsBezeichnung", order == null ? null : Order(c.Store, order)?.Str("name")),
                     E("AuftragsschrittNummer", int.TryParse(order?.Str("schritt"), out int schritt) ? (object)schritt : null),
                     E("AuftragsschrittBezeichnung", order == null ? null : Step(c.Store, order)?.Str("name")),
                     E("AuftragsBuchung", order?.Date("time")));

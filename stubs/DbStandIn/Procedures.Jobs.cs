@@ -39,7 +39,7 @@ namespace DbStandIn
             var spans = OrderSpans(c.Store, user).ToList();
             c.Xml(new XElement("ListOfActiveBDE", spans.Where(s => s.end == null).Select(s =>
             {
-                XElement order = c.Store.Find("orders", "nummer", s.begin.Str("auftrag"));
+                XElement order = Order(c.Store, s.begin);
                 int ist = spans.Where(x => x.end != null && x.begin.Str("auftrag") == s.begin.Str("auftrag") && x.begin.Str("schritt") == s.begin.Str("schritt"))
                     .Sum(x => Minutes(x.begin, x.end));
                 return new XElement("ActiveBDE", E("auftrag_id", order?.Str("id") ?? ""), OrderFields(c.Store, s.begin),
@@ -160,13 +160,15 @@ namespace DbStandIn
             if (open != null) yield return (open, null);
         }
 
+        static XElement Order(Store store, XElement booking) => store.Find("orders", "nummer", booking.Str("auftrag"));
+
         static XElement Step(Store store, XElement booking) => store.Rows("order_steps")
             .FirstOrDefault(s => s.Str("auftrag") == booking.Str("auftrag") && s.Str("nummer") == booking.Str("schritt"));
 
         /// <summary>auftrag_nummer, auftrag_name, schritt_nummer, schritt_name of an order booking (names "" when unknown).</summary>
         static XElement[] OrderFields(Store store, XElement booking) => new[]
         {
-            E("auftrag_nummer", booking.Str("auftrag")), E("auftrag_name", store.Find("orders", "nummer", booking.Str("auftrag"))?.Str("name") ?? ""),
+            E("auftrag_nummer", booking.Str("auftrag")), E("auftrag_name", Order(store, booking)?.Str("name") ?? ""),
             E("schritt_nummer", booking.Str("schritt")), E("schritt_name", Step(store, booking)?.Str("name") ?? "")
         };
 
