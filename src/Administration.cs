@@ -19,6 +19,7 @@ namespace TXportalWS
     /// <summary>
     /// Class containing the result parameters.
     /// </summary>
+    [DataContract]
     public class GetSessionsInfoResponse : Response
     {
         [DataMember(Name = "sessionsCount", Order = 0)]

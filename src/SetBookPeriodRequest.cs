@@ -30,7 +30,7 @@ namespace TXportalWS
         /// <summary>
         /// Buchung der letzten Fehlzeit(nur bei Type AB notwendig), Zeitfomat „YYYY-MM-DD“ 
         /// </summary> 
-        [System.Runtime.Serialization.DataMemberAttribute(IsRequired = true)]
+        [System.Runtime.Serialization.DataMemberAttribute(IsRequired = false)]
         public string book_end { get; set; }
         /// <summary>
         /// Auftragsnummer 

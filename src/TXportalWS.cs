@@ -620,9 +620,9 @@ namespace TXportalWS
             {
                 response.hash = request.hash;
 
-                // The type, start and end must all be present. The order, cost centre and absence
-                // fields are optional.
-                if (request.sessionid == null || request.book_type == null || request.book_beginn == null || request.book_end == null)
+                // The type and start must be present, the end only for type AB. The order, cost
+                // centre and absence fields are optional.
+                if (request.sessionid == null || request.book_type == null || request.book_beginn == null || (request.book_end == null && request.book_type == "AB"))
                 {
                     response.SetStatus(ResponseStatuscode.MissingParameter);
                     return response;

@@ -1,5 +1,8 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Json;
+using System.Text;
 using Xunit;
 
 namespace TXportalWS.Tests
@@ -87,6 +90,11 @@ namespace TXportalWS.Tests
             Assert.Equal(new DateTime(2026, 3, 9, 16, 0, 0), day.ende);
             Assert.Equal("08:00", day.Summe);
             Assert.Equal("00:00", day.Diff);
+
+            // Type AN leaves out the last date; the request still reaches the procedure.
+            var json = Encoding.UTF8.GetBytes("{\"sessionid\":\"" + anna + "\",\"book_type\":\"AN\",\"book_beginn\":\"2026-03-11\"}");
+            var an = (SetBookPeriodRequest)new DataContractJsonSerializer(typeof(SetBookPeriodRequest)).ReadObject(new MemoryStream(json));
+            Assert.Equal("Buchungsart AN ist nicht erlaubt.", db.Service.setBookPeriod(an).statustext);
         }
 
         [Fact]

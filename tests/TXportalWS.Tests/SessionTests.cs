@@ -1,4 +1,7 @@
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Json;
+using System.Text;
 using Xunit;
 
 namespace TXportalWS.Tests
@@ -84,6 +87,10 @@ namespace TXportalWS.Tests
             Assert.Equal("acme", detail.ConnectionId);
             Assert.Equal(1004, detail.Persnr);
             Assert.NotNull(detail.LoginDate);
+            var json = new MemoryStream();
+            new DataContractJsonSerializer(typeof(GetSessionsInfoResponse)).WriteObject(json, response);
+            Assert.StartsWith("{\"statuscode\":0,\"statustext\":\"OK\",\"hash\":null,\"sessionsCount\":" + response.SessionsCount + ",\"connectionsCount\":4,\"sessionDetails\":[",
+                              Encoding.UTF8.GetString(json.ToArray()));
         }
 
         [Fact]
