@@ -34,6 +34,7 @@ namespace TXportalWS
             log.Debug("START createSession");
             string companyDomain;
             string username;
+            SqlConnection con = null;
             try
             {
                 // Each operation echoes the caller's hash back unchanged, so the client can match
@@ -127,7 +128,7 @@ namespace TXportalWS
 
                 // A null connection means the company database could not be opened. No command is
                 // built in that case.
-                SqlConnection con = Helper.CreateSQLConnection(tmpTxcon);
+                con = Helper.CreateSQLConnection(tmpTxcon);
 
                 if (con == null)
                 {
@@ -269,8 +270,8 @@ namespace TXportalWS
 
                 #endregion
 
-                // The connection is closed only on this normal path. Any exception jumps to the
-                // catch block before Close is reached.
+                // On this normal path the connection is closed here; after an exception the
+                // finally block closes it.
                 cmd = null;
                 con.Close();
                 con = null;
@@ -291,7 +292,8 @@ namespace TXportalWS
             finally
             {
                 // Runs on every exit, including early returns, so each call logs its final
-                // response.
+                // response and an exception still closes the connection.
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END createSession");
             }
@@ -345,6 +347,7 @@ namespace TXportalWS
         {
             log.Debug("START getKST");
             var response = new GetKSTResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -366,7 +369,7 @@ namespace TXportalWS
 
                 // The connection is chosen by the session's connection id, so a session always
                 // queries the company it logged in to.
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -421,6 +424,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END getKST");
             }
@@ -438,6 +442,7 @@ namespace TXportalWS
         {
             log.Debug("START createBuchung");
             CreateBuchungResponse response = new CreateBuchungResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -545,7 +550,7 @@ namespace TXportalWS
                 else
                 {
                     // Database path: used when no communication server is configured.
-                    SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                    con = Helper.CreateSQLConnection(session.connectionId);
 
                     if (con == null)
                     {
@@ -603,6 +608,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END createBuchung");
             }
@@ -616,6 +622,7 @@ namespace TXportalWS
         {
             log.Debug("START setBookPeriod");
             SetBookPeriodResponse response = new SetBookPeriodResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -643,7 +650,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -689,6 +696,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END setBookPeriod");
             }
@@ -701,6 +709,7 @@ namespace TXportalWS
         {
             log.Debug("START updateBooking");
             UpdateBookingResponse response = new UpdateBookingResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -726,7 +735,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -774,6 +783,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END updateBooking");
             }
@@ -786,6 +796,7 @@ namespace TXportalWS
         {
             log.Debug("START deleteBooking");
             DeleteBookingResponse response = new DeleteBookingResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -809,7 +820,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -850,6 +861,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END deleteBooking");
             }
@@ -862,6 +874,7 @@ namespace TXportalWS
         {
             log.Debug("START getBuchung");
             var response = new GetBuchungResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -880,7 +893,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -929,6 +942,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END getBuchung");
             }
@@ -942,6 +956,7 @@ namespace TXportalWS
         {
             log.Debug("START createWorkflow");
             CreateWorkflowResponse response = new CreateWorkflowResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -959,7 +974,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -1001,6 +1016,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END createWorkflow");
             }
@@ -1013,6 +1029,7 @@ namespace TXportalWS
         {
             log.Debug("START updateWorkflow");
             UpdateWorkflowResponse response = new UpdateWorkflowResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -1031,7 +1048,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -1068,6 +1085,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END updateWorkflow");
             }
@@ -1081,6 +1099,7 @@ namespace TXportalWS
         {
             log.Debug("START getWorkflow");
             var response = new GetWorkflowResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -1097,7 +1116,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -1147,6 +1166,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END getWorkflow");
             }
@@ -1159,6 +1179,7 @@ namespace TXportalWS
         {
             log.Debug("START getBDE");
             var response = new GetBDEResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -1175,7 +1196,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -1222,6 +1243,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END getBDE");
             }
@@ -1234,6 +1256,7 @@ namespace TXportalWS
         {
             log.Debug("START getActiveBDE");
             var response = new GetActiveBDEResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -1249,7 +1272,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -1296,6 +1319,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END getActiveBDE");
             }
@@ -1308,6 +1332,7 @@ namespace TXportalWS
         {
             log.Debug("START getBDEBuchung");
             var response = new GetBDEBuchungResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -1323,7 +1348,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -1372,6 +1397,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END getBDEBuchung");
             }
@@ -1384,6 +1410,7 @@ namespace TXportalWS
         {
             log.Debug("START getCalendarHead");
             var response = new GetCalendarHeadResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -1399,7 +1426,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -1449,6 +1476,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END getCalendarHead");
             }
@@ -1461,6 +1489,7 @@ namespace TXportalWS
         {
             log.Debug("START getCalendarPZE");
             var response = new GetCalendarPZEResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -1476,7 +1505,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -1526,6 +1555,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END getCalendarPZE");
             }
@@ -1538,6 +1568,7 @@ namespace TXportalWS
         {
             log.Debug("START getCalendarBDE");
             var response = new GetCalendarBDEResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -1553,7 +1584,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -1603,6 +1634,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END getCalendarBDE");
             }
@@ -1616,6 +1648,7 @@ namespace TXportalWS
         {
             log.Debug("START getWorkflowTyp");
             var response = new GetWorkflowTypResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -1631,7 +1664,7 @@ namespace TXportalWS
                     return response;
                 }
                 
-                    SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                    con = Helper.CreateSQLConnection(session.connectionId);
 
                     if (con == null)
                     {
@@ -1675,6 +1708,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END getWorkflowTyp");
             }
@@ -1687,6 +1721,7 @@ namespace TXportalWS
         {
             log.Debug("START getSalden");
             var response = new GetSaldenResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -1703,7 +1738,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -1749,6 +1784,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END getSalden");
             }
@@ -1762,6 +1798,7 @@ namespace TXportalWS
         {
             log.Debug("START updatePassword");
             var response = new UpdatePasswordResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -1778,7 +1815,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -1812,6 +1849,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END updatePassword");
             }
@@ -1824,6 +1862,7 @@ namespace TXportalWS
         {
             log.Debug("START updateStellvertreter");
             var response = new UpdateStellvertreterResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -1840,7 +1879,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -1874,6 +1913,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END updateStellvertreter");
             }
@@ -1887,6 +1927,7 @@ namespace TXportalWS
         {
             log.Debug("START updateTLProtocol");
             var response = new UpdateTLProtocolResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -1902,7 +1943,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -1941,6 +1982,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END updateTLProtocol");
             }
@@ -1953,6 +1995,7 @@ namespace TXportalWS
         {
             log.Debug("START getInfocenter");
             var response = new GetInfocenterResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -1969,7 +2012,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -2015,6 +2058,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END getInfocenter");
             }
@@ -2027,6 +2071,7 @@ namespace TXportalWS
         {
             log.Debug("START getTlProtocol");
             var response = new GetTLProtcolResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -2044,7 +2089,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -2091,6 +2136,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END getTlProtocol");
             }
@@ -2103,6 +2149,7 @@ namespace TXportalWS
         {
             log.Debug("START getUserInfo");
             var response = new GetUserInfoResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -2119,7 +2166,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -2165,6 +2212,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END getUserInfo");
             }
@@ -2177,6 +2225,7 @@ namespace TXportalWS
         {
             log.Debug("START getWfCalendar");
             var response = new GetWfCalendarResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -2195,7 +2244,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -2243,6 +2292,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END getWfCalendar");
             }
@@ -2256,6 +2306,7 @@ namespace TXportalWS
         {
             log.Debug("START getFSReference");
             var response = new GetFSReferenceResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -2272,7 +2323,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -2356,6 +2407,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END getFSReference");
             }
@@ -2368,6 +2420,7 @@ namespace TXportalWS
         {
             log.Debug("START setPicture");
             var response = new SetPictureResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -2392,7 +2445,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -2436,6 +2489,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END setPicture");
             }
@@ -2449,6 +2503,7 @@ namespace TXportalWS
         {
             CreateBookingWithLoginResponse response = new CreateBookingWithLoginResponse();
             log.Debug("START CreateBookingWithLogin");
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -2461,7 +2516,7 @@ namespace TXportalWS
 
                 // The connection is chosen directly by LoginDomain instead of by a session's
                 // connection id.
-                SqlConnection con = Helper.CreateSQLConnection(request.LoginDomain);
+                con = Helper.CreateSQLConnection(request.LoginDomain);
 
                 if (con == null)
                 {
@@ -2501,6 +2556,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END createBookingWithLogin");
             }
@@ -2531,6 +2587,7 @@ namespace TXportalWS
         {
             log.Debug("START getTlProtocol");
             var response = new GetWfGroupsResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -2548,7 +2605,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -2594,6 +2651,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END getTlProtocol");
             }
@@ -2726,6 +2784,7 @@ namespace TXportalWS
         {
             log.Debug("START getBookProtocol");
             var response = new GetBookProtocolResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -2743,7 +2802,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -2792,6 +2851,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END getBookProtocol");
             }
@@ -2807,6 +2867,7 @@ namespace TXportalWS
         {
             log.Debug("START getTimeModelDetail");
             var response = new GetTimeModelDetailResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -2824,7 +2885,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -2870,6 +2931,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END getBookProtocol");
             }
@@ -2882,6 +2944,7 @@ namespace TXportalWS
         {
             log.Debug("START getTimeModelList");
             var response = new GetTimeModelListResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -2899,7 +2962,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -2945,6 +3008,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END getBookProtocol");
             }
@@ -2957,6 +3021,7 @@ namespace TXportalWS
         {
             log.Debug("START deleteTimeModel");
             DeleteTimeModelResponse response = new DeleteTimeModelResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -2980,7 +3045,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -3019,6 +3084,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END deleteTimeModel");
             }
@@ -3027,6 +3093,7 @@ namespace TXportalWS
         {
             log.Debug("START updateTimeModel");
             UpdateTimeModelResponse response = new UpdateTimeModelResponse();
+            SqlConnection con = null;
             try
             {
                 response.hash = request.hash;
@@ -3050,7 +3117,7 @@ namespace TXportalWS
                     return response;
                 }
 
-                SqlConnection con = Helper.CreateSQLConnection(session.connectionId);
+                con = Helper.CreateSQLConnection(session.connectionId);
 
                 if (con == null)
                 {
@@ -3095,6 +3162,7 @@ namespace TXportalWS
             }
             finally
             {
+                if (con != null) { con.Close(); }
                 log.Debug(response);
                 log.Debug("END deleteTimeModel");
             }
