@@ -573,7 +573,7 @@ namespace TXportalWS
                     cmd.Parameters.Add(Helper.CreateParameter("@Auftragsnummer", SqlDbType.NVarChar, ParameterDirection.Input, 50, request.auftragsnummer));
                     cmd.Parameters.Add(Helper.CreateParameter("@Auftragsschritt", SqlDbType.NVarChar, ParameterDirection.Input, 50, request.auftragsschritt));
                     cmd.Parameters.Add(Helper.CreateParameter("@GeoLat", SqlDbType.NVarChar, ParameterDirection.Input, 100, request.latitude));
-                    cmd.Parameters.Add(Helper.CreateParameter("@GeoLng", SqlDbType.NChar, ParameterDirection.Input, 100, request.longitude));
+                    cmd.Parameters.Add(Helper.CreateParameter("@GeoLng", SqlDbType.NVarChar, ParameterDirection.Input, 100, request.longitude));
                     cmd.Parameters.Add(Helper.CreateParameter("@GeoAcc", SqlDbType.NVarChar, ParameterDirection.Input, 100, request.accuracy));
                     cmd.Parameters.Add(Helper.CreateParameter("@Info", SqlDbType.NVarChar, ParameterDirection.Input, 255, request.info));
                     cmd.Parameters.Add(Helper.CreateParameter("@Platform", SqlDbType.NVarChar, ParameterDirection.Input, 255, request.platform));

@@ -29,7 +29,7 @@ namespace DbStandIn
             if (user == null) return;
             Book(c, user, c.Str("@Buchungsart"), c.Int("@Offline") == 1 ? c.Date("@datetime") : null, c.Str("@Kostenstelle"), c.Int("@Offline"))
                 .Put("auftrag", c.Str("@Auftragsnummer")).Put("schritt", c.Str("@Auftragsschritt"))
-                .Put("lat", c.Str("@GeoLat")?.Trim()).Put("lng", c.Str("@GeoLng")?.Trim()).Put("acc", c.Str("@GeoAcc")?.Trim())
+                .Put("lat", c.Str("@GeoLat")).Put("lng", c.Str("@GeoLng")).Put("acc", c.Str("@GeoAcc"))
                 .Put("info", c.Str("@Info")).Put("platform", c.Str("@Platform"))
                 .Put("barcode", c.Int("@Barcode")).Put("timezone", c.Str("@Timezone")).Put("pin", c.Int("@Pin"))
                 .Put("book_info", c.Str("@book_info")).Put("app_version", c.Str("@app_version"));
