@@ -286,7 +286,7 @@ namespace TXportalWS
                 // text is passed to the client in statustext.
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -333,7 +333,7 @@ namespace TXportalWS
             {
                 log.Error(request, ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString() ;
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -393,7 +393,7 @@ namespace TXportalWS
                 {
                     // DBNull.ToString() yields "", so a missing result ends up in the length check
                     // below instead of throwing.
-                    string xmlstring = Convert.ToString(cmd.Parameters["@XMLResult"].Value.ToString());
+                    string xmlstring = cmd.Parameters["@XMLResult"].Value.ToString();
 
                     // An empty XML string leaves kostenstellen unset rather than returning an
                     // empty list.
@@ -419,7 +419,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -603,7 +603,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -691,7 +691,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -778,7 +778,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -856,7 +856,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -916,7 +916,7 @@ namespace TXportalWS
 
                 if (response.statuscode == 0)
                 {
-                    string xmlstring = Convert.ToString(cmd.Parameters["@XMLResult"].Value.ToString());
+                    string xmlstring = cmd.Parameters["@XMLResult"].Value.ToString();
 
                     if (xmlstring.Length > 0)
                     {
@@ -937,7 +937,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -1011,7 +1011,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -1080,7 +1080,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -1140,7 +1140,7 @@ namespace TXportalWS
 
                 if (response.statuscode == 0)
                 {
-                    string xmlstring = Convert.ToString(cmd.Parameters["@XMLResult"].Value.ToString());
+                    string xmlstring = cmd.Parameters["@XMLResult"].Value.ToString();
 
                     if (xmlstring.Length > 0)
                     {
@@ -1161,7 +1161,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -1217,7 +1217,7 @@ namespace TXportalWS
 
                 if (response.statuscode == 0)
                 {
-                    string xmlstring = Convert.ToString(cmd.Parameters["@XMLResult"].Value.ToString());
+                    string xmlstring = cmd.Parameters["@XMLResult"].Value.ToString();
 
                     if (xmlstring.Length > 0)
                     {
@@ -1238,7 +1238,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -1293,7 +1293,7 @@ namespace TXportalWS
 
                 if (response.statuscode == 0)
                 {
-                    string xmlstring = Convert.ToString(cmd.Parameters["@XMLResult"].Value.ToString());
+                    string xmlstring = cmd.Parameters["@XMLResult"].Value.ToString();
 
                     if (xmlstring.Length > 0)
                     {
@@ -1314,7 +1314,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -1371,7 +1371,7 @@ namespace TXportalWS
 
                 if (response.statuscode == 0)
                 {
-                    string xmlstring = Convert.ToString(cmd.Parameters["@XMLResult"].Value.ToString());
+                    string xmlstring = cmd.Parameters["@XMLResult"].Value.ToString();
 
                     if (xmlstring.Length > 0)
                     {
@@ -1392,7 +1392,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -1450,7 +1450,7 @@ namespace TXportalWS
 
                 if (response.statuscode == 0)
                 {
-                    string xmlstring = Convert.ToString(cmd.Parameters["@XMLResult"].Value.ToString());
+                    string xmlstring = cmd.Parameters["@XMLResult"].Value.ToString();
 
                     if (xmlstring.Length > 0)
                     {
@@ -1471,7 +1471,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -1529,7 +1529,7 @@ namespace TXportalWS
 
                 if (response.statuscode == 0)
                 {
-                    string xmlstring = Convert.ToString(cmd.Parameters["@XMLResult"].Value.ToString());
+                    string xmlstring = cmd.Parameters["@XMLResult"].Value.ToString();
 
                     if (xmlstring.Length > 0)
                     {
@@ -1550,7 +1550,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -1608,7 +1608,7 @@ namespace TXportalWS
 
                 if (response.statuscode == 0)
                 {
-                    string xmlstring = Convert.ToString(cmd.Parameters["@XMLResult"].Value.ToString());
+                    string xmlstring = cmd.Parameters["@XMLResult"].Value.ToString();
 
                     if (xmlstring.Length > 0)
                     {
@@ -1629,7 +1629,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -1683,7 +1683,7 @@ namespace TXportalWS
 
                     if (response.statuscode == 0)
                     {
-                        string xmlstring = Convert.ToString(cmd.Parameters["@XMLResult"].Value.ToString());
+                        string xmlstring = cmd.Parameters["@XMLResult"].Value.ToString();
 
                         if (xmlstring.Length > 0)
                         {
@@ -1703,7 +1703,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -1758,7 +1758,7 @@ namespace TXportalWS
 
                 if (response.statuscode == 0)
                 {
-                    string xmlstring = Convert.ToString(cmd.Parameters["@XMLResult"].Value.ToString());
+                    string xmlstring = cmd.Parameters["@XMLResult"].Value.ToString();
 
                     if (xmlstring.Length > 0)
                     {
@@ -1779,7 +1779,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -1844,7 +1844,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -1908,7 +1908,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -1977,7 +1977,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -2032,7 +2032,7 @@ namespace TXportalWS
 
                 if (response.statuscode == 0)
                 {
-                    string xmlstring = Convert.ToString(cmd.Parameters["@XMLResult"].Value.ToString());
+                    string xmlstring = cmd.Parameters["@XMLResult"].Value.ToString();
 
                     if (xmlstring.Length > 0)
                     {
@@ -2053,7 +2053,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -2110,7 +2110,7 @@ namespace TXportalWS
 
                 if (response.statuscode == 0)
                 {
-                    string xmlstring = Convert.ToString(cmd.Parameters["@XMLResult"].Value.ToString());
+                    string xmlstring = cmd.Parameters["@XMLResult"].Value.ToString();
 
                     if (xmlstring.Length > 0)
                     {
@@ -2131,7 +2131,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -2186,7 +2186,7 @@ namespace TXportalWS
 
                 if (response.statuscode == 0)
                 {
-                    string xmlstring = Convert.ToString(cmd.Parameters["@XMLResult"].Value.ToString());
+                    string xmlstring = cmd.Parameters["@XMLResult"].Value.ToString();
 
                     if (xmlstring.Length > 0)
                     {
@@ -2207,7 +2207,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -2266,7 +2266,7 @@ namespace TXportalWS
 
                 if (response.statuscode == 0)
                 {
-                    string xmlstring = Convert.ToString(cmd.Parameters["@XMLResult"].Value.ToString());
+                    string xmlstring = cmd.Parameters["@XMLResult"].Value.ToString();
 
                     if (xmlstring.Length > 0)
                     {
@@ -2287,7 +2287,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -2402,7 +2402,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -2484,7 +2484,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -2551,7 +2551,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -2625,7 +2625,7 @@ namespace TXportalWS
 
                 if (response.statuscode == 0)
                 {
-                    string xmlstring = Convert.ToString(cmd.Parameters["@XMLResult"].Value.ToString());
+                    string xmlstring = cmd.Parameters["@XMLResult"].Value.ToString();
 
                     if (xmlstring.Length > 0)
                     {
@@ -2646,7 +2646,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -2731,7 +2731,7 @@ namespace TXportalWS
             {
                 // Only the exception message is logged, and the client gets ErrorNotDefined with
                 // no text.
-                log.Error(String.Format("Error on executing Endpoint checkSession - Error Message:{0}", ex.Message.ToString()));
+                log.Error(String.Format("Error on executing Endpoint checkSession - Error Message:{0}", ex.Message));
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
                 return response;
             }
@@ -2768,7 +2768,7 @@ namespace TXportalWS
             }
             catch (Exception ex)
             {
-                log.Error(String.Format("Error on executing Endpoint getSessionsInfo - Error Message:{0}", ex.Message.ToString()));
+                log.Error(String.Format("Error on executing Endpoint getSessionsInfo - Error Message:{0}", ex.Message));
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
                 return response;
             }
@@ -2825,7 +2825,7 @@ namespace TXportalWS
 
                 if (response.statuscode == 0)
                 {
-                    string xmlstring = Convert.ToString(cmd.Parameters["@XMLResult"].Value.ToString());
+                    string xmlstring = cmd.Parameters["@XMLResult"].Value.ToString();
 
                     if (xmlstring.Length > 0)
                     {
@@ -2846,7 +2846,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -2905,7 +2905,7 @@ namespace TXportalWS
 
                 if (response.statuscode == 0)
                 {
-                    string xmlstring = Convert.ToString(cmd.Parameters["@XMLResult"].Value.ToString());
+                    string xmlstring = cmd.Parameters["@XMLResult"].Value.ToString();
 
                     if (xmlstring.Length > 0)
                     {
@@ -2926,7 +2926,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -2982,7 +2982,7 @@ namespace TXportalWS
 
                 if (response.statuscode == 0)
                 {
-                    string xmlstring = Convert.ToString(cmd.Parameters["@XMLResult"].Value.ToString());
+                    string xmlstring = cmd.Parameters["@XMLResult"].Value.ToString();
 
                     if (xmlstring.Length > 0)
                     {
@@ -3003,7 +3003,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -3079,7 +3079,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
@@ -3157,7 +3157,7 @@ namespace TXportalWS
             {
                 log.Error(ex);
                 response.SetStatus(ResponseStatuscode.ErrorNotDefined);
-                response.statustext = ex.Message.ToString();
+                response.statustext = ex.Message;
                 return response;
             }
             finally
