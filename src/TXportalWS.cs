@@ -64,13 +64,11 @@ namespace TXportalWS
                     if (count < 2 && count >= 1)
                     {
                         // nur username wurde eingegeben
-                        string user = arguments[0];
                         companyDomain = "";
                     }
                     else if (count == 2)
                     {
                         // username@domain eingegeben
-                        string user = arguments[0];
                         // The part after '@' selects the company connection. For example,
                         // "anna@acme" gives companyDomain "acme".
                         companyDomain = arguments[1];
@@ -498,7 +496,6 @@ namespace TXportalWS
                 if (txcon.communicationServer.Length > 0)
                 {
 
-                    //implement communication server
                     string serverMessage = "";
                     string typeWork ="";
                     // A type "K" booking with a cost centre is sent as "KS" followed by the cost
